@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Destroys its own object when its own collider carries the "Wall" tag.
+/// </summary>
+public class Bullet : MonoBehaviour
+{
+    Collider2D coll;
+    void Start()
+    {
+        coll = gameObject.GetComponent<Collider2D>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if(coll.tag == "Wall") Destroy(gameObject);
+    }
+}
