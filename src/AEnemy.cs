@@ -33,6 +33,7 @@ public class AEnemy : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        targeting();
         currdelay += Time.deltaTime*(1f);
        
         // The delay keeps counting while out of sight, so the first shot comes as soon as Psight

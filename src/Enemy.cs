@@ -29,6 +29,9 @@ public class Enemy : MonoBehaviour
         // Whatever Hp holds at Start becomes the maximum; GameManager writes Hp right after
         // Instantiate, before Start runs.
         maxhp = Hp;
+        hpbar = GetComponent<EnemyHP_Bar>();
+        hpbar.maxHP = maxhp;
+        hpbar.hpchecker(Hp);
 
         Enemycoll = gameObject.GetComponent<Collider2D>();
         if(gameObject.layer == 6){
@@ -60,6 +63,7 @@ public class Enemy : MonoBehaviour
     public void OnDamaged(int dmg){
 
         Hp = Hp - dmg;
+        hpbar.hpchecker(Hp);
 
         // Being hit gives the enemy sight of the player even out of range.
         if(!Psight){

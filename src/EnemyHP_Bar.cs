@@ -24,7 +24,7 @@ public class EnemyHP_Bar : MonoBehaviour
         // maxHP must be above zero; with both at zero the result is NaN.
         hpbar.value = (float)currentHP/(float)maxHP;
     }
-    void hpchecker(int hp){
+    public void hpchecker(int hp){
         currentHP = hp;
     }
     
