@@ -191,11 +191,7 @@ namespace UnityEngine
         /// <summary>
         /// Takes an object and its children out of the scene, to be used with Instantiate.
         /// </summary>
-        public static GameObject Prefab(GameObject g)
-        {
-            Remove(g);
-            return g;
-        }
+        public static void Prefab(GameObject g) => Remove(g);
 
         public static void DrawGizmos()
         {

@@ -128,9 +128,9 @@ namespace UnityEngine
         /// </summary>
         public static void Press(string name) => down.Add(name);
 
-        public static void Hold(string name, bool held)
+        public static void Hold(string name, bool on)
         {
-            if (held) Input.held.Add(name); else Input.held.Remove(name);
+            if (on) held.Add(name); else held.Remove(name);
         }
 
         public static void SetAxis(string axisName, float value) => axes[axisName] = value;
