@@ -26,6 +26,8 @@ public class AEnemy : MonoBehaviour
         Player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
         enemyinfo = GetComponent<Enemy>(); 
         render = GetComponent<SpriteRenderer>();
+        // Enemy.Start, which also sets GM, may run after this one.
+        enemyinfo.GM = GameObject.Find("GameManager").GetComponent<GameManager>();
         // Picks the first pattern up front so the first shot already has a value in rand.
         Pattern();
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Destroys its own object when its own collider carries the "Wall" tag.
+/// Destroys its own object once the last trigger it entered carries the "Wall" tag.
 /// </summary>
 public class Bullet : MonoBehaviour
 {
@@ -15,5 +15,8 @@ public class Bullet : MonoBehaviour
     void Update()
     {
         if(coll.tag == "Wall") Destroy(gameObject);
+    }
+    void OnTriggerEnter2D(Collider2D collision){
+        coll = collision;
     }
 }

@@ -20,6 +20,7 @@ public class Enemy : MonoBehaviour
     public GameManager GM;
     
     public int mobnum;
+    bool dead;
 
  
 
@@ -78,6 +79,9 @@ public class Enemy : MonoBehaviour
     }
     void Dead(){
 
+        // Destroy waits for the end of the frame, so a second hit in the same frame must not count again.
+        if(dead) return;
+        dead = true;
         if(gameObject.layer == 6){
             // Lowering the live count lets GameManager spawn a replacement.
             GM.currenemynum_G --;

@@ -142,8 +142,9 @@ public class Player : MonoBehaviour
     }
     void JumpManage(){
 
-        // Near-zero vertical speed counts as landed, which is also true at the peak of a jump.
-        if(Mathf.Abs(rigid.velocity.y) < 0.01){
+        // Near-zero vertical speed counts as landed only while touching something, so not at the
+        // peak of a jump.
+        if(Mathf.Abs(rigid.velocity.y) < 0.01 && coll.IsTouchingLayers()){
 
             Pani.SetBool("Jump",false);
             jumping = false;
@@ -227,11 +228,12 @@ public class Player : MonoBehaviour
         }
     }
     /// <summary>
-    /// Same as Attack but 0.5 higher, with TopSize and double damage. It does not reset curAtk.
+    /// Same as Attack but 0.5 higher, with TopSize and double damage.
     /// </summary>
     void TopAttack(){
         
          Pani.SetBool("TopAttack",true);
+         curAtk = 0;
 
        if(!Render.flipX){
 

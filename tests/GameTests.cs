@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -114,6 +115,12 @@ public class GameTests
         Game.Run("wait 100");
         Assert.False(animator.GetBool("Jump"));
         Assert.Equal(0, Player.transform.position.y, 2);
+        // A jump whose top falls on a frame, where the vertical speed is 0 in the air.
+        Player.jumpow = 9.81f * 0.02f * 30;
+        Game.Run("jump 31");
+        Assert.True(animator.GetBool("Jump"));
+        Game.Run("jump");
+        Assert.True(Velocity(Player).y < 0);
     }
 
     [Fact]
@@ -136,6 +143,8 @@ public class GameTests
     {
         var (walker, _) = Scene(-1.3f, 15);
         Game.Run("jump 3");
+        Game.Run("attack");
+        Assert.Equal(walker.maxhp - 2 * Player.Atkdmg, walker.Hp);
         Game.Run("attack");
         Assert.Equal(walker.maxhp - 2 * Player.Atkdmg, walker.Hp);
     }
@@ -248,10 +257,18 @@ public class GameTests
         Game.Run("wait 30");
         Assert.Equal(7, Engine.All<Bullet>().Count());
         Assert.Equal(x, shooter.transform.position.x);
+        // Start order on one object is not fixed: here AEnemy starts before Enemy.
+        var late = new GameObject("AEnemy") { layer = 7 };
+        late.AddComponent<SpriteRenderer>();
+        var first = late.AddComponent<AEnemy>();
+        late.AddComponent<Enemy>();
+        late.AddComponent<EnemyHP_Bar>().hpbar = late.AddComponent<Slider>();
+        Game.Run("wait");
+        Assert.InRange(first.rand, 2, 3);
     }
 
     [Fact]
-    public void SquareSpeedsUpAndAWallTaggedBulletRemovesItself()
+    public void SquareSpeedsUpAndABulletIsRemovedAtTheWall()
     {
         var (_, shooter) = Scene(15, 15);
         var square = Engine.All<square>().Single();
@@ -259,9 +276,9 @@ public class GameTests
         Game.Run("wait 10");
         Assert.Equal(before + 10, Velocity(square).x);
         var bullet = shooter.GetComponent<AEnemy>().Bullet;
-        Object.Instantiate(bullet, new Vector3(0, 10), Quaternion.identity);
-        Object.Instantiate(bullet, new Vector3(0, 10), Quaternion.identity).GetComponent<Collider2D>().tag = "Wall";
-        Game.Run("wait 2");
+        Object.Instantiate(bullet, new Vector3(0, 3), Quaternion.identity);
+        Object.Instantiate(bullet, new Vector3(8, 3), Quaternion.identity).GetComponent<Rigidbody2D>().velocity = new Vector2(3, 0);
+        Game.Run("wait 30");
         Assert.Single(Engine.All<Bullet>());
     }
 }

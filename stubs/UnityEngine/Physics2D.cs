@@ -33,6 +33,11 @@ namespace UnityEngine
                 return null;
             }
         }
+
+        /// <summary>
+        /// Whether this collider touched any other in the last physics step.
+        /// </summary>
+        public bool IsTouchingLayers() => Physics2D.Touching(this);
     }
 
     public class BoxCollider2D : Collider2D
@@ -125,6 +130,8 @@ namespace UnityEngine
             }
             contacts = now;
         }
+
+        internal static bool Touching(Collider2D c) => contacts.Any(p => p.Item1 == c || p.Item2 == c);
 
         internal static void Reset()
         {
