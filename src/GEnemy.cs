@@ -70,11 +70,10 @@ public class GEnemy : MonoBehaviour
 
     void MovetoPlayer(){
         
-        float disntce = Mathf.Abs(Player.transform.position.x - transform.position.x);
          
         // Only x matters; curspeed gets its sign from LookPlayer, and this also zeroes vertical
         // velocity.
-        rigid.velocity = new Vector2(1,0) * curspeed;
+        rigid.velocity = Vector2.right * curspeed;
        
         
     }
