@@ -14,7 +14,7 @@ public class AEnemy : MonoBehaviour
 
     private Enemy enemyinfo;
     public int rand;
-    private int shootime;
+    private int shotcount;
     private float distance;
     Player Player;
     SpriteRenderer render;
@@ -24,7 +24,6 @@ public class AEnemy : MonoBehaviour
         currdelay = 0;
         enemyinfo =  gameObject.GetComponent<Enemy>();
         Player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
-        enemyinfo = GetComponent<Enemy>(); 
         render = GetComponent<SpriteRenderer>();
         // Enemy.Start, which also sets GM, may run after this one.
         enemyinfo.GM = GameObject.Find("GameManager").GetComponent<GameManager>();
@@ -36,7 +35,7 @@ public class AEnemy : MonoBehaviour
     void Update()
     {
         targeting();
-        currdelay += Time.deltaTime*(1f);
+        currdelay += Time.deltaTime;
        
         // The delay keeps counting while out of sight, so the first shot comes as soon as Psight
         // turns on if Attackdelay has passed.
@@ -147,10 +146,7 @@ public class AEnemy : MonoBehaviour
         GameObject obj = Instantiate(Bullet,transform.position,transform.rotation);
         Rigidbody2D rigids = obj.GetComponent<Rigidbody2D>();
         
-        Vector2 ran = new Vector2(Random.Range(-0.5f,0.5f),Random.Range(0f,2f));
-
-        
-       direc += ran;
+       direc += new Vector2(Random.Range(-0.5f,0.5f),Random.Range(0f,2f));
 
        // Normalising makes the impulse 3 no matter how far away the player is.
        rigids.AddForce(direc.normalized*3.0f,ForceMode2D.Impulse);
@@ -162,7 +158,7 @@ public class AEnemy : MonoBehaviour
     /// </summary>
     void Pattern3(){
 
-        shootime = 0;
+        shotcount = 0;
 
         InvokeRepeating("shoot",0.0f,0.3f);
 
@@ -176,11 +172,11 @@ public class AEnemy : MonoBehaviour
         
         
         rigids.AddForce(direc.normalized*3.0f,ForceMode2D.Impulse);
-        shootime ++;
+        shotcount ++;
         
         // Only Pattern3 starts the repeat, so for Pattern1 this count runs past 3 and the check
         // never matches again.
-        if(shootime == 3) CancelInvoke("shoot");
+        if(shotcount == 3) CancelInvoke("shoot");
         
 
 
