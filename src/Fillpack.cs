@@ -20,7 +20,7 @@ public class Fillpack : MonoBehaviour
     /// </summary>
     public void checker(float num , float max){
 
-        Packbar.value = (float)num/max;
+        Packbar.value = num/max;
         
     }
 }

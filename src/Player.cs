@@ -279,9 +279,9 @@ public class Player : MonoBehaviour
         Rigidbody2D rigids = go.GetComponent<Rigidbody2D>();
         // A zero direction adds no impulse.
         if(inputdir > 0)
-        for(int i = 0; i <1; i ++) rigids.AddForce(new Vector2(packpow,3),ForceMode2D.Impulse);
+        rigids.AddForce(new Vector2(packpow,3),ForceMode2D.Impulse);
         else if(inputdir < 0 )
-        for(int i = 0; i <1; i ++) rigids.AddForce(new Vector2(-packpow,3),ForceMode2D.Impulse);
+        rigids.AddForce(new Vector2(-packpow,3),ForceMode2D.Impulse);
          
         
         pack = false;
@@ -292,7 +292,7 @@ public class Player : MonoBehaviour
     void packcharger(){
        // Charges one unit per second until maxcharge.
        if(chargepack < maxcharge){ 
-           chargepack += Time.deltaTime*1.0f;
+           chargepack += Time.deltaTime;
        }
         packbar.checker(chargepack, maxcharge);
     }
@@ -390,8 +390,7 @@ public class Player : MonoBehaviour
         // Every hit counts as 1 damage.
         if(collision.gameObject.layer == 6 || collision.gameObject.tag == "EnemyBullet"){
 
-            int dmg = 1;
-            Damaged(collision.transform.position, dmg);
+            Damaged(collision.transform.position, 1);
             
         }
     }
@@ -425,7 +424,7 @@ public class Player : MonoBehaviour
 
         // Returns to layer 1, not to whatever layer the object had before.
         gameObject.layer = 1;
-        Render.color = new Color(1,1,1,1);
+        Render.color = Color.white;
     }
 
     void gameover(){

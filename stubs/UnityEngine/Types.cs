@@ -52,6 +52,7 @@ namespace UnityEngine
 
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
+        public static Color white => new Color(1, 1, 1);
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
